@@ -205,6 +205,14 @@ namespace Tilitoli
 			}
 		}
 
+		/* Arrow keys are dialog keys (focus moves) unless declared input keys here,
+		 * and only then do they reach OnKeyDown.
+		 */
+		protected override bool IsInputKey(Keys keyData)
+		{
+			return keyData == Keys.Up || keyData == Keys.Down || keyData == Keys.Left || keyData == Keys.Right || base.IsInputKey(keyData);
+		}
+
 		/* OnKeyDown event handler */
 		protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
 		{

@@ -81,11 +81,13 @@ namespace Tilitoli {
 		{
 			if(this.board1 != null)
 			{
-				// The board is kept square and centred, and the smaller side wins. Each size
-				// change reaches Board.OnResize, which rebuilds its buffer and field size.
-				int side = Math.Min(this.Width, this.Height);
+				// The board is kept square and centred in the client area (below the menu bar),
+				// and the smaller side wins. An empty client area still gives 1 px, since Board
+				// can't draw at zero size. Each size change reaches Board.OnResize, which rebuilds
+				// its buffer and field size.
+				int side = Math.Max(Math.Min(this.ClientSize.Width, this.ClientSize.Height), 1);
 				this.SuspendLayout();
-				this.board1.Location = new System.Drawing.Point((this.Width - side)/2,(this.Height - side)/2);
+				this.board1.Location = new System.Drawing.Point((this.ClientSize.Width - side)/2,(this.ClientSize.Height - side)/2);
 				this.board1.Size = new System.Drawing.Size(side,side);
 				this.ResumeLayout(false);
 			}
