@@ -131,6 +131,7 @@ namespace Tilitoli
 
 			this.initNewSize();
 			this.redraw();
+			this.Invalidate();
 			base.OnResize(e);
 		}
 
@@ -146,7 +147,7 @@ namespace Tilitoli
 		/* OnMouseDown evene handler */
 		protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs e)
 		{
-			base.OnMouseUp(e);
+			base.OnMouseDown(e);
 			
 			// if we are sliding a field, nothing to do (yet)
 			if(this.sliding == true)
@@ -230,7 +231,7 @@ namespace Tilitoli
 			int j = empty[1];
 
 			// up
-			if(e.KeyCode == Keys.Up || e.KeyCode == Keys.NumPad2)
+			if(e.KeyCode == Keys.Up || e.KeyCode == Keys.NumPad8)
 			{
 				if(j+1 < yf)
 				{
@@ -244,7 +245,7 @@ namespace Tilitoli
 			}
 
 			// down
-			if(e.KeyCode == Keys.Down || e.KeyCode == Keys.NumPad8)
+			if(e.KeyCode == Keys.Down || e.KeyCode == Keys.NumPad2)
 			{
 				if(j-1 >= 0)
 				{

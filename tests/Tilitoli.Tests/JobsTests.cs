@@ -252,6 +252,14 @@ namespace Tilitoli.Tests
 				// 376 px over 4 columns gives 94 px fields, which take the button image.
 				Assert.NotNull(Fields(board)[0, 0].Image ?? Fields(board)[1, 0].Image);
 
+				// Shrinking in place exposes nothing, so the board must ask for its own repaint.
+				form.Show();
+				bool invalidated = false;
+				board.Invalidated += delegate { invalidated = true; };
+				form.ClientSize = new Size(376, 352);
+				Assert.Equal(new Rectangle(12, 0, 352, 352), board.Bounds);
+				Assert.True(invalidated);
+
 				// An empty client area still leaves the board a size it can draw.
 				form.ClientSize = new Size(300, 0);
 				Assert.True(board.Width > 0);
