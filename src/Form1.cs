@@ -56,8 +56,8 @@ namespace Tilitoli {
 			//
 			this.sounds = true;
 			// The start values match Board's defaults: 4×4 at level 100.
-			this.size = 4;
-			this.level = 100;
+			this.size = (int)Sizes.x4;
+			this.level = (int)Levels.Medium;
 			InitializeComponent();
 
 			// Created after InitializeComponent, so board1 is still null when the designer code
@@ -192,28 +192,28 @@ namespace Tilitoli {
 		/* 3x3 menuitem event handler */
 		private void x3MenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.size = 3;
+			this.size = (int)Sizes.x3;
 			this.board1.newGame(this.size, this.size, this.level);
 		}
 
 		/* 4x4 menuitem event handler */
 		private void x4MenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.size = 4;
+			this.size = (int)Sizes.x4;
 			this.board1.newGame(this.size, this.size, this.level);
 		}
 
 		/* 5x5 menuitem event handler */
 		private void x5MenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.size = 5;
+			this.size = (int)Sizes.x5;
 			this.board1.newGame(this.size, this.size, this.level);
 		}
 
 		/* 6x6 menuitem event handler */
 		private void x6MenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.size = 6;
+			this.size = (int)Sizes.x6;
 			this.board1.newGame(this.size, this.size, this.level);
 		}
 
